@@ -1,0 +1,67 @@
+using DG.Tweening;
+using I2.Loc;
+using SoulEngine;
+using SoulEngine.UI;
+using UnityEngine;
+
+
+#pragma warning restore 0618
+
+public class UiLoadingPanel : UiPanel
+{
+    private bool isMatch;
+    private float timer;
+    private System.Action finishLoad;
+    private float totalCount = 2f;
+
+	protected override void Awake()
+	{
+		base.Awake();
+       
+	}
+
+	protected override void Update()
+    {
+        if (isMatch)
+        {
+            timer += Time.deltaTime;
+            if (timer > totalCount)
+            {
+                // Cleared first so later frames skip this block until the panel is shown again.
+                isMatch = false;
+                if (finishLoad != null)
+                {
+                    finishLoad();
+                    // Dropped after running so the callback fires once per Set.
+                    finishLoad = null;
+                }
+
+                Hide();
+               
+            }
+        }
+    }
+
+    public override void Show()
+    {
+        base.Show();
+        isMatch = true;
+        if (CrowdDataMgr.UserData.SoundOpen==1)
+        {
+            SSoundManager.PlayLoopSound("Sounds/bgm1");
+            SSoundManager.Instance.LoopAudioSourc.volume = 0.5f;
+        }
+    }
+    /// <summary>
+    /// Resets the timer and stores the callback before Show, so the countdown starts from zero. A
+    /// direct Show call keeps the previous timer and duration.
+    /// </summary>
+    public void Set(float _time,string text1,string text2,System.Action act)
+    {
+        finishLoad = act;
+        timer = 0;
+        totalCount = _time;
+        Show();
+    }
+
+}

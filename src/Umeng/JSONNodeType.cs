@@ -1,0 +1,20 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Security.Permissions;
+using System.Security;
+namespace Umeng
+{
+    /// <summary>
+    /// Numbering starts at 1, so a default zero value matches no named kind.
+    /// </summary>
+    public enum JSONNodeType
+    {
+        Array = 1,
+        Object = 2,
+        String = 3,
+        Number = 4,
+        NullValue = 5,
+        Boolean = 6,
+        None = 7,
+    }
+}
