@@ -1,5 +1,4 @@
 using DG.Tweening;
-using I2.Loc;
 using SoulEngine;
 using SoulEngine.UI;
 using UnityEngine;

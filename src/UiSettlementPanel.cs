@@ -60,8 +60,6 @@ public class UiSettlementPanel : UiPanel
                 if (name == "shuangbei_shiping")
                 {
                     DoubleAward = true;
-                    // On a loss expAward is never set by ShowPlayersRank, so the double reward
-                    // adds whatever value the field already holds.
                     CrowdDataMgr.UserData.CurExp += expAward;
                     this.NewChildPanel<UiTipsAwardPanel>("UI/UiTips/UiTipsAwardPanel", SoulEngine.LoadType.Resources).Init("+" + expAward);
                     Btn_DounbleAward.gameObject.SetActive(false);
@@ -101,6 +99,7 @@ public class UiSettlementPanel : UiPanel
             Lab_Name.color = leader.color;
             // A loss always grants one experience point and shows a fixed score of 1.
             CrowdDataMgr.UserData.CurExp++;
+            expAward = 1;
             Lab_pipei.text = MultiLanguageMgr.GetText(10023) + "：1";
         }
 
@@ -111,8 +110,7 @@ public class UiSettlementPanel : UiPanel
     private void ShowPlayersRank()
     {
         expAward = 0;
-        // Rows follow the order of allLeaders as stored; no sort is applied here.
-        var ranks = GameManager.Instance.allLeaders.ToArray();
+        var ranks = UIExtension.RankPlayer().ToArray();
         var tr_grid = UnityExtend.GetChildByName(transform, "Tr_ItemGrid");
         for (int i = 0; i < ranks.Length; i++)
         {

@@ -1,0 +1,7 @@
+/// <summary>
+/// Something UpdateManager ticks once a frame.
+/// </summary>
+public interface IUpdate
+{
+    void OnUpdate(float deltaTime);
+}

@@ -1,0 +1,9 @@
+namespace MimeZa
+{
+    [System.Serializable]
+    public class SoulAdsItem
+    {
+        public string id;
+        public string name;
+    }
+}
