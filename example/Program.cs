@@ -111,7 +111,7 @@ public static class Program
         PrintMenu(menu);
 
         Click(menu, "Btn_Start");
-        Run(1);
+        Run(1.5f);
         var play = Panel<UiPlayPanel>();
         Console.WriteLine("Play: " + play.Lab_DownTime.text + ", leaders " + GameManager.Instance.allLeaders.Count + ": "
                           + string.Join(", ", GameManager.Instance.allLeaders.Select(l => l.userName)));

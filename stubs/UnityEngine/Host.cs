@@ -1,4 +1,4 @@
-// The engine's side of Unity: runs frames, feeds the pointer, holds the scene builders (not a Unity API).
+// Stand-in for the Unity player loop (not a Unity API): frames, pointer, ground and scene builders, written for this project's callers.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -33,6 +33,7 @@ namespace UnityEngine
             Invokes.Clear();
             SceneManager.Clear();
             Resources.Cache.Clear();
+            PlayerPrefs._values = null;
             Time.Reset();
             Input.Reset();
             Physics.Clear();

@@ -110,7 +110,8 @@ namespace UnityEngine
     // Kept in PlayerPrefs.json beside the build, written on every change.
     public static class PlayerPrefs
     {
-        private static Dictionary<string, string> _values;
+        // Dropped by Host.Reset, so the next read loads the file as a restarted game would.
+        internal static Dictionary<string, string> _values;
 
         private static string FilePath => Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.json");
 

@@ -87,16 +87,26 @@ namespace UnityEngine
         // Pairs that begin overlapping this step get OnTriggerEnter (either is a trigger) or OnCollisionEnter.
         internal static void StepContacts()
         {
+            // Swept along x: positions are read once and only neighbours within reach are compared.
             var colliders = FindEnabled();
+            var spots = new List<(Collider Collider, Vector3 Position)>();
+            float reach = 0;
+            foreach (var c in colliders)
+            {
+                spots.Add((c, c.transform.position));
+                reach = Mathf.Max(reach, c.radius * 2);
+            }
+
+            spots.Sort((p, q) => p.Position.x.CompareTo(q.Position.x));
             var now = new HashSet<(Collider, Collider)>();
             var begun = new List<(Collider, Collider)>();
-            for (int i = 0; i < colliders.Count; i++)
+            for (int i = 0; i < spots.Count; i++)
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                for (int j = i + 1; j < spots.Count && spots[j].Position.x - spots[i].Position.x < reach; j++)
                 {
-                    var a = colliders[i];
-                    var b = colliders[j];
-                    if (Vector3.Distance(a.transform.position, b.transform.position) >= a.radius + b.radius)
+                    var a = spots[i].Collider;
+                    var b = spots[j].Collider;
+                    if (Vector3.Distance(spots[i].Position, spots[j].Position) >= a.radius + b.radius)
                     {
                         continue;
                     }
