@@ -117,8 +117,6 @@ namespace UnityEngine.AI
     {
         public float speed = 3.5f;
         public bool updateRotation = true;
-        public bool isStopped;
-
         private Vector3 _destination;
         private bool _hasDestination;
         private Vector3 _velocity;
@@ -161,14 +159,6 @@ namespace UnityEngine.AI
 
         public Vector3 steeringTarget => _destination;
 
-        public bool Warp(Vector3 newPosition)
-        {
-            transform.position = NavMesh.Clamp(newPosition);
-            _hasDestination = false;
-            _velocity = Vector3.zero;
-            return true;
-        }
-
         internal static void StepAll(float dt)
         {
             foreach (var agent in FindObjectsOfType<NavMeshAgent>())
@@ -189,7 +179,7 @@ namespace UnityEngine.AI
                 move = _velocity * dt;
                 _velocitySet = false;
             }
-            else if (_hasDestination && !isStopped)
+            else if (_hasDestination)
             {
                 var toTarget = new Vector3(_destination.x - position.x, 0, _destination.z - position.z);
                 move = toTarget.normalized * System.MathF.Min(speed * dt, remainingDistance);

@@ -15,11 +15,6 @@ namespace UnityEngine
             isPlaying = true;
         }
 
-        public void Stop()
-        {
-            isPlaying = false;
-        }
-
         public void PlayOneShot(AudioClip clip)
         {
         }

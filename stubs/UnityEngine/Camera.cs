@@ -1,4 +1,4 @@
-// Stand-in for Unity's Camera, Canvas, Renderer, MeshRenderer, Material and RectTransformUtility, written for this project's callers.
+// Stand-in for Unity's Camera, Canvas, Renderer, MeshRenderer and RectTransformUtility, written for this project's callers.
 namespace UnityEngine
 {
     public class Camera : Behaviour
@@ -42,22 +42,9 @@ namespace UnityEngine
         public Camera worldCamera;
     }
 
-    public class Material
-    {
-        public Color color = Color.white;
-    }
-
     public class Renderer : Component
     {
         public bool enabled = true;
-        private Material _material;
-
-        // A property, so each renderer (and each Instantiate copy) owns its material.
-        public Material material
-        {
-            get => _material ??= new Material();
-            set => _material = value;
-        }
     }
 
     public class MeshRenderer : Renderer

@@ -15,20 +15,16 @@ namespace UnityEngine
 
         public static float time => (float)Now;
 
-        public static int frameCount { get; private set; }
-
         internal static void Advance(float dt)
         {
             deltaTime = dt;
             Now += dt;
-            frameCount++;
         }
 
         internal static void Reset()
         {
             deltaTime = 0;
             Now = 0;
-            frameCount = 0;
         }
     }
 
@@ -87,8 +83,6 @@ namespace UnityEngine
     {
         public static void Log(object message) => Console.WriteLine(message);
 
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
 
         public static void LogException(Exception exception) => Console.Error.WriteLine(exception);
@@ -123,27 +117,12 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) =>
             Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue;
 
-        public static float GetFloat(string key, float defaultValue = 0) =>
-            Values.TryGetValue(key, out var v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out var f)
-                ? f
-                : defaultValue;
-
         public static string GetString(string key, string defaultValue = "") =>
             Values.TryGetValue(key, out var v) ? v : defaultValue;
 
         public static void SetInt(string key, int value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
 
-        public static void SetFloat(string key, float value) => Set(key, value.ToString("R", CultureInfo.InvariantCulture));
-
         public static void SetString(string key, string value) => Set(key, value);
-
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
 
         public static void DeleteAll()
         {
@@ -165,8 +144,6 @@ namespace UnityEngine
         private static readonly JsonSerializerOptions _options = new JsonSerializerOptions { IncludeFields = true };
 
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, _options);
-
-        public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), _options);
     }
 
     [AttributeUsage(AttributeTargets.Field)]
