@@ -144,7 +144,12 @@ public static class Program
         }
 
         Click(settlement, "Btn_Continue");
-        Run(3);
-        PrintMenu(Panel<UiMenuPanel>());
+        Run(1);
+        menu = Panel<UiMenuPanel>();
+        PrintMenu(menu);
+        var levelUp = menu.GetChildPanel<UiLevelUpPanel>();
+        Console.WriteLine("Level up: " + (levelUp ? levelUp.Lab_Level.text : "none"));
+        var tips = menu.GetChildPanel<UiTipsPanel>();
+        Console.WriteLine("Unlocked: " + (tips.Obj_Content.activeSelf ? tips.Lab_Tips.text : "none"));
     }
 }
