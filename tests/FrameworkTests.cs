@@ -76,18 +76,20 @@ public class FrameworkTests : GameTest
     }
 
     [Fact]
-    public void Menu_UnlocksSkinsWhoseConditionIsMet_Once()
+    public void UnlockRule_OwnsMetSkinsOnceWithTheNoticeOfItsType()
     {
         CrowdDataMgr.UserData.PlayGameCount = 1;
         CrowdDataMgr.UserData.WinCount = 2;
         var owner = new object();
-        var notices = new List<List<int>>();
-        EventControl.AddListener<List<int>>(owner, MesgEvent.Skin_Main_Unlock, notices.Add);
-        Launch();
+        var main = new List<List<int>>();
+        var other = new List<List<int>>();
+        EventControl.AddListener<List<int>>(owner, MesgEvent.Skin_Main_Unlock, main.Add);
+        EventControl.AddListener<List<int>>(owner, MesgEvent.Skin_Unlock, other.Add);
+        CrowdDataMgr.UnLockNewSkinAndNotice(1);
         CrowdDataMgr.UnLockNewSkinAndNotice(2);
         EventControl.RemvoeListener(owner);
-        Assert.Single(notices);
-        Assert.Equal(new[] { 1, 9 }, notices[0]);
+        Assert.Empty(main);
+        Assert.Equal(new[] { 1, 9 }, Assert.Single(other));
         Assert.Equal("0,1,9", CrowdDataMgr.UserData.OwnSkins);
     }
 
