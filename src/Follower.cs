@@ -298,7 +298,7 @@ public class Follower : Role
         if (Vector3.Dot(target.forward, toTarget) > 0
             && toTarget.sqrMagnitude < aheadDistance * aheadDistance)
         {
-            Vector3 targetPos = _transform.position + toTarget.normalized * aheadDistance;
+            Vector3 targetPos = target.position + toTarget.normalized * aheadDistance;
             NavMeshHit hit;
             if (NavMesh.SamplePosition(targetPos, out hit, aheadDistance, NavMesh.AllAreas))
             {

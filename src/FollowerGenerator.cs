@@ -67,8 +67,9 @@ public class FollowerGenerator : MonoBehaviour
     {
         CancelInvoke();
         _objectPool.Clear();
-        // npcList is static, so this clears entries from every generator.
+        // npcList and flocks are static, so this clears entries from every generator.
         npcList.Clear();
+        flocks.Clear();
     }
 
     private void OnDrawGizmosSelected()

@@ -213,7 +213,7 @@ public class GameManager : MonoSingleton<GameManager>
             if (flock.Count <= 1)
             {
                 FollowerGenerator.flocks.RemoveAt(i);
-                if (flock[0])
+                if (flock.Count > 0 && flock[0])
                 {
                     flock[0].isFlocking = false;
                 }
@@ -225,14 +225,16 @@ public class GameManager : MonoSingleton<GameManager>
                     var follower = flock[j];
                     if (follower == null || follower.agent == null)
                     {
-                        // Exits the whole Update, so remaining flocks are skipped for this frame.
-                        return;
+                        // A destroyed member leaves the flock; the other flocks are still steered.
+                        flock.RemoveAt(j--);
+                        continue;
                     }
 
                     if (!follower.CompareTag("Follower"))
                     {
                         follower.isFlocking = false;
                         flock.Remove(follower);
+                        j--;
                     }
                     else
                     {

@@ -57,7 +57,7 @@ public class RangeCheck : UpdateBehaviour
 
         // Runs after the ray check and can override it. The target is chased when the first thing
         // in line is untagged or farther than distance.
-        if (Physics.Linecast(_transform.position + Vector3.up, npc.target.position + Vector3.up, out var hit1))
+        if (npc.target && Physics.Linecast(_transform.position + Vector3.up, npc.target.position + Vector3.up, out var hit1))
         {
             if (!hit1.collider.CompareTag(tag) || hit1.distance > distance)
             {

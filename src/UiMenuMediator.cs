@@ -60,7 +60,7 @@ public class UiMenuMediator : UiMediator
     {
         // "M/d/yy" splits as month/day/year, so index 1 is the day of the month. Only the day is
         // kept, so the same day number a month later counts as the same login day.
-        var time = DateTime.Now.ToString("M/d/yy");
+        var time = DateTime.Now.ToString("M/d/yy", System.Globalization.CultureInfo.InvariantCulture);
         var timeArr = time.Split('/');
         var day = int.Parse(timeArr[1]);
         var loignTime = CrowdDataMgr.UserData.LoignTime;

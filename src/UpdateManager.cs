@@ -4,6 +4,7 @@ using UnityEngine;
 public class UpdateManager : MonoSingleton<UpdateManager>
 {
     private List<IUpdate> _updateList = new List<IUpdate>();
+    private int _index;
 
     /// <summary>
     /// Duplicates are ignored, so each item updates at most once per frame.
@@ -20,17 +21,22 @@ public class UpdateManager : MonoSingleton<UpdateManager>
     {
         if (_updateList.Contains(item))
         {
+            // Keeps a running Update on the item after the current one.
+            if (_updateList.IndexOf(item) <= _index)
+            {
+                _index--;
+            }
+
             _updateList.Remove(item);
         }
     }
 
     private void Update()
     {
-        // Count is read on every pass, so items added during the loop run this frame. A removal
-        // shifts later items down one slot.
-        for (var i = 0; i < _updateList.Count; i++)
+        // Count is read on every pass, so items added during the loop run this frame.
+        for (_index = 0; _index < _updateList.Count; _index++)
         {
-            _updateList[i].OnUpdate(Time.deltaTime);
+            _updateList[_index].OnUpdate(Time.deltaTime);
         }
     }
 }

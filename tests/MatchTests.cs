@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using SoulEngine.UI;
@@ -61,6 +62,24 @@ public class MatchTests : GameTest
         Assert.Equal(3, Enumerable.Range(0, 5).Count(i => stars.GetChild(i).gameObject.activeSelf));
         Assert.Equal(1, CrowdDataMgr.UserData.LoignCount);
         Assert.Equal(DateTime.Now.Day, CrowdDataMgr.UserData.LoignTime);
+
+        // A new day counts under a locale that writes dates with dots.
+        var culture = CultureInfo.CurrentCulture;
+        var dotted = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        dotted.DateTimeFormat.DateSeparator = ".";
+        CrowdDataMgr.UserData.LoignTime = 0;
+        CultureInfo.CurrentCulture = dotted;
+        try
+        {
+            UiMenuMediator.LoginCount();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+
+        Assert.Equal(2, CrowdDataMgr.UserData.LoignCount);
+        Assert.Equal(DateTime.Now.Day, CrowdDataMgr.UserData.LoignTime);
     }
 
     [Fact]
@@ -119,6 +138,17 @@ public class MatchTests : GameTest
         var play = StartMatch();
         Program.Run(6);
         Assert.Contains(FollowerGenerator.flocks, f => f.Count > 1 && f[0]);
+        // A flock whose members were destroyed is dropped, and the older flocks are still steered.
+        var older = FollowerGenerator.flocks.First(f => f.Count > 1 && f.All(m => m));
+        var gone = FollowerGenerator.npcList.Select(t => t.GetComponent<Follower>()).Where(m => !older.Contains(m)).TakeLast(2).ToList();
+        gone.ForEach(m => UnityEngine.Object.Destroy(m.gameObject));
+        Host.Frame(Dt);
+        FollowerGenerator.flocks.Add(gone);
+        older[1].agent.destination = new Vector3(100, 0, 100);
+        Host.Frame(Dt);
+        Host.Frame(Dt);
+        Assert.DoesNotContain(gone, FollowerGenerator.flocks);
+        Assert.InRange(Vector3.Distance(older[1].agent.destination, older[0].transform.position), 0, 1);
         var free = FollowerGenerator.npcList.First(t => t.CompareTag("Follower")).GetComponent<Follower>();
         var from = free.transform.position;
         Program.Run(0.5f);
@@ -203,6 +233,18 @@ public class MatchTests : GameTest
     }
 
     [Fact]
+    public void RangeCheck_WithoutTargetKeepsTheAgentsGoal()
+    {
+        Launch();
+        var follower = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Follower")).GetComponent<Follower>();
+        var check = follower.gameObject.AddComponent<RangeCheck>();
+        follower.target = null;
+        follower.agent.destination = Vector3.one;
+        check.OnUpdate(Dt);
+        Assert.True(Vector3.one == follower.agent.destination);
+    }
+
+    [Fact]
     public void Leader_OutOnlyWithoutFollowersAndToLargerCrowd()
     {
         Launch();
@@ -260,6 +302,8 @@ public class MatchTests : GameTest
         CrowdDataMgr.UserData.CurExp = 15;
         Launch();
         var play = StartMatch();
+        // A crowd no roaming leader outgrows, so the player lasts until the time is up.
+        Player.InitFollowerCount(30);
         var tips = new List<string>();
         Leader dead = null;
         while (Program.Panel<UiSettlementPanel>() == null)

@@ -134,6 +134,15 @@ public class ScreenTests : GameTest
         Assert.Equal(2 * exp, CrowdDataMgr.UserData.CurExp);
         Assert.Equal("+" + exp, s.GetChildPanel<UiTipsAwardPanel>().Lab_Award.text);
         Assert.False(s.Btn_DounbleAward.gameObject.activeSelf);
+
+        // A loss grants one point, and the ad doubles it.
+        Launch();
+        StartMatch().Mediator.EndGame(2, GameManager.Instance.allLeaders.First(l => !l.isPlayerControll));
+        s = Program.Panel<UiSettlementPanel>();
+        exp = CrowdDataMgr.UserData.CurExp;
+        Program.Click(s, "Btn_DounbleAward");
+        Assert.Equal(exp + 1, CrowdDataMgr.UserData.CurExp);
+        Assert.Equal("+1", s.GetChildPanel<UiTipsAwardPanel>().Lab_Award.text);
     }
 
     [Fact]
