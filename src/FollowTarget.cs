@@ -35,8 +35,8 @@ public class FollowTarget : MonoBehaviour
         rate = (distanceMax - distanceMin) / MaxFollowers;
 
 
-        EventControl.AddListener(this, "GameStart", GameStart);
-        EventControl.AddListener(this, "GameOver", GameOver);
+        EventControl.AddListener(this, MesgEvent.Game_Start, GameStart);
+        EventControl.AddListener(this, MesgEvent.Game_Over, GameOver);
     }
     private void GameStart()
     {

@@ -35,7 +35,7 @@ public class GameManager : MonoSingleton<GameManager>
         // respawns.
         allPoints.AddRange(vertices);
 
-        EventControl.AddListener(this, "GameOver", OnGameOver);
+        EventControl.AddListener(this, MesgEvent.Game_Over, OnGameOver);
         if (playerLeader == null)
         {
             var playerGo = GameObject.Find("Player");

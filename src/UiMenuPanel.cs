@@ -180,7 +180,7 @@ public class UiMenuPanel : UiPanel
             followers = 0;
             Log.Debug("followers == " + followers);
             PanelRoot.WinPanel.NewChildPanel<UiPlayPanel>("UI/UiPlay/UiPlayPanel").Show();
-            EventControl.Dispatch(this, "GameStart");
+            EventControl.Dispatch(this, MesgEvent.Game_Start);
         });
     }
 

@@ -35,9 +35,9 @@ public class UiPlayMediator : UiMediator
         base.Awake();
         UiPlayPanel = (UiPlayPanel) Panel;
         _downTimer = gameObject.AddComponent<Timer>();
-        EventControl.AddListener<Leader>(this, "PlayerDead", IsDead);
-        EventControl.AddListener<Leader>(this, "KillLeader", KillPlayer);
-        EventControl.AddListener<Follower>(this, "KillFollower", Kill_Follower);
+        EventControl.AddListener<Leader>(this, MesgEvent.Player_Dead, IsDead);
+        EventControl.AddListener<Leader>(this, MesgEvent.Kill_Leader, KillPlayer);
+        EventControl.AddListener<Follower>(this, MesgEvent.Kill_Follower, Kill_Follower);
 
         scoreColor = ConfigMgr.SkinConfig[CrowdDataMgr.UserData.CurSkin.ToString()][2];
         _killCount = 0;
@@ -121,7 +121,7 @@ public class UiPlayMediator : UiMediator
     {
         PanelRoot.WinPanel.NewChildPanel<UiSettlementPanel>("UI/UiSettlement/UiSettlementPanel").Init(type, leader);
         UiPlayPanel.CloseImmediate(false);
-        EventControl.Dispatch(this, "GameOver");
+        EventControl.Dispatch(this, MesgEvent.Game_Over);
     }
 
     private void IsDead(Leader leader)
