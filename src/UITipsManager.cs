@@ -59,10 +59,10 @@ public class UITipsManager : MonoSingleton<UITipsManager>
                     var isInViewport = IsInViewport(leader.transform.position);
                     if (isInViewport)
                     {
-                        _dict[leader].GetComponent<Transform>().localEulerAngles = Vector3.zero;
+                        _dict[leader].transform.localEulerAngles = Vector3.zero;
                         // Placed 150 screen units above the leader, with rotation reset from any
                         // edge pointing.
-                        _dict[leader].GetComponent<Transform>().position =
+                        _dict[leader].transform.position =
                             _camera.WorldToScreenPoint(leader.transform.position) + Vector3.up * 150f;
                     }
                     else

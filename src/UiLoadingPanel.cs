@@ -3,9 +3,6 @@ using SoulEngine;
 using SoulEngine.UI;
 using UnityEngine;
 
-
-#pragma warning restore 0618
-
 public class UiLoadingPanel : UiPanel
 {
     private bool isMatch;

@@ -79,8 +79,8 @@ public class UiMenuMediator : UiMediator
         }
 
         // Shown only while an ad is ready and no boost followers have been granted yet.
-        UiMenuPanel.Obj_upgrade.gameObject.SetActive(AdsManager.Instance.AdsReady("zhenrong_shiping") &&
-                                                     UiMenuPanel.followers <= 0);
+        UiMenuPanel.Obj_upgrade.SetActive(AdsManager.Instance.AdsReady("zhenrong_shiping") &&
+                                          UiMenuPanel.followers <= 0);
     }
 
     public void UpgradeAds()
@@ -93,7 +93,7 @@ public class UiMenuMediator : UiMediator
                 // Level + 9 gives ten more than the base Level - 1 count that UiMenuPanel.Show
                 // uses.
                 GameManager.Instance.playerLeader.InitFollowerCount(CrowdDataMgr.UserData.Level + 9, true);
-                UiMenuPanel.Obj_upgrade.gameObject.SetActive(false);
+                UiMenuPanel.Obj_upgrade.SetActive(false);
                 // Stores the same ten so the next Show, which adds followers to Level - 1, keeps
                 // the boost.
                 UiMenuPanel.followers = 10;

@@ -129,8 +129,8 @@ public class UiMenuPanel : UiPanel
         //Tips
         NewChildPanel<UiTipsPanel>("UiTipsPanel").Show();
 
-        Obj_CnTitle.SetActive((MultiLanguageMgr.LType == LanguageType.Chinese));
-        Obj_EnTitle.SetActive((MultiLanguageMgr.LType == LanguageType.English));
+        Obj_CnTitle.SetActive(MultiLanguageMgr.LType == LanguageType.Chinese);
+        Obj_EnTitle.SetActive(MultiLanguageMgr.LType == LanguageType.English);
     }
 
     protected override void Update()

@@ -222,7 +222,7 @@ public class UiPlayMediator : UiMediator
         // Rises for 1 s, fades over 0.4 s, then is destroyed.
         obj.transform.DOLocalMoveY(obj.transform.localPosition.y + 30, 1f).SetEase(Ease.OutExpo).OnComplete(() =>
         {
-            DOTween.ToAlpha(() => { return text.color; }, delegate(Color a) { text.color = a; }, 0, 0.4f)
+            DOTween.ToAlpha(() => text.color, a => text.color = a, 0, 0.4f)
                 .SetEase(Ease.OutQuad)
                 .OnComplete(() =>
                 {

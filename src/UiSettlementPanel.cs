@@ -49,11 +49,11 @@ public class UiSettlementPanel : UiPanel
         // the scene load twice.
         if (btn.name == "Btn_bgClose" && Btn_bgClose.enabled) {
             Btn_bgClose.enabled = false;
-            UnityExtend.Invoke(gameObject, 1, () => { Btn_bgClose.enabled = true; });
+            gameObject.Invoke(1, () => { Btn_bgClose.enabled = true; });
             Continue();
         }
         if (btn.name == "Btn_DounbleAward") {
-            MimeZa.Singleton<SDKManager>.Instance.Event("ml_double_click");
+            SDKManager.Instance.Event("ml_double_click");
             // The reward is granted only when the callback reports this placement name, and it
             // adds the same experience that ShowPlayersRank awarded.
             AdsManager.Instance.ShowAds("shuangbei_shiping", (name) => {
@@ -61,7 +61,7 @@ public class UiSettlementPanel : UiPanel
                 {
                     DoubleAward = true;
                     CrowdDataMgr.UserData.CurExp += expAward;
-                    this.NewChildPanel<UiTipsAwardPanel>("UI/UiTips/UiTipsAwardPanel", SoulEngine.LoadType.Resources).Init("+" + expAward);
+                    NewChildPanel<UiTipsAwardPanel>("UI/UiTips/UiTipsAwardPanel", LoadType.Resources).Init("+" + expAward);
                     Btn_DounbleAward.gameObject.SetActive(false);
                 }
             });
@@ -69,7 +69,7 @@ public class UiSettlementPanel : UiPanel
         if (btn.name == "Btn_Continue" && Btn_Continue.enabled)
         {
             Btn_Continue.enabled = false;
-            UnityExtend.Invoke(gameObject, 1, () => { Btn_Continue.enabled = true; });
+            gameObject.Invoke(1, () => { Btn_Continue.enabled = true; });
             Continue();
         }
     }
@@ -111,7 +111,7 @@ public class UiSettlementPanel : UiPanel
     {
         expAward = 0;
         var ranks = UIExtension.RankPlayer().ToArray();
-        var tr_grid = UnityExtend.GetChildByName(transform, "Tr_ItemGrid");
+        var tr_grid = transform.GetChildByName("Tr_ItemGrid");
         for (int i = 0; i < ranks.Length; i++)
         {
             // Only the first ten leaders have grid rows named "0" to "9"; the rest are skipped.
@@ -162,9 +162,9 @@ public class UiSettlementPanel : UiPanel
                 CrowdDataMgr.UserData.CollectRobots += tmpPlayer.followers.Count + 1;
                 CrowdDataMgr.UserData.SetKillMaxCount(tmpPlayer.killLeaders.Count);
                 // These skin ids also add to the separate animal collection total.
-                if ((CrowdDataMgr.UserData.CurSkin == 24 || CrowdDataMgr.UserData.CurSkin == 22 || CrowdDataMgr.UserData.CurSkin == 23 || CrowdDataMgr.UserData.CurSkin == 26 || CrowdDataMgr.UserData.CurSkin == 27 || CrowdDataMgr.UserData.CurSkin == 28))
+                if (CrowdDataMgr.UserData.CurSkin == 24 || CrowdDataMgr.UserData.CurSkin == 22 || CrowdDataMgr.UserData.CurSkin == 23 || CrowdDataMgr.UserData.CurSkin == 26 || CrowdDataMgr.UserData.CurSkin == 27 || CrowdDataMgr.UserData.CurSkin == 28)
                 {
-                    CrowdDataMgr.UserData.CollectAnimalRobots += tmpPlayer.followers.Count + 1; ;
+                    CrowdDataMgr.UserData.CollectAnimalRobots += tmpPlayer.followers.Count + 1;
                 }
                 if (!tmpPlayer.isDead)
                 {
@@ -222,7 +222,7 @@ public class UiSettlementPanel : UiPanel
         UpdateManager.DestroyInstance();
         PanelRoot.WinPanel.GetChildPanel<UiMenuPanel>().RandomCameraPos();
         SceneManager.LoadScene("empty");
-        PanelRoot.PopPanel.NewChildPanel<UiLoadingPanel>("UI/UiLoading/UiLoadingPanel", SoulEngine.LoadType.Resources)
+        PanelRoot.PopPanel.NewChildPanel<UiLoadingPanel>("UI/UiLoading/UiLoadingPanel", LoadType.Resources)
         .Set(1, "Loading...", "Loading...", () => {
             // Flags are reset and the panel closed only after loading completes, so this panel
             // stays up under the loading screen.

@@ -80,7 +80,7 @@ public class UiSkinItem : MonoBehaviour
         // config row.
         if (id == selectId && CrowdDataMgr.UserData.IsGetSkin(id))
         {
-            Select.color = UIExtension.ConvertToColor(ConfigMgr.SkinConfig[id.ToString()][2]);
+            Select.color = ConfigMgr.SkinConfig[id.ToString()][2].ConvertToColor();
             Select.gameObject.SetActive(true);
         }
     }
