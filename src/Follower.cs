@@ -111,16 +111,16 @@ public class Follower : Role
                 {
                     // An owned follower defects only to a strictly larger crowd; equal sizes keep
                     // it where it is.
-                    var l = GetLeaderScript(target);
-                    if (l.followers.Count < leader.followers.Count)
+                    var oldLeader = GetLeaderScript(target);
+                    if (oldLeader.followers.Count < leader.followers.Count)
                     {
                         PlayVFX();
                         // Removed before the new leader adds it, so it is never counted in two
                         // crowds at once.
-                        l.RemoveFollower(this);
+                        oldLeader.RemoveFollower(this);
                         if (child)
                         {
-                            l.AddToObjectPool(child);
+                            oldLeader.AddToObjectPool(child);
                         }
 
                         _transform.tag = other.gameObject.tag;
@@ -145,14 +145,13 @@ public class Follower : Role
 
                 if (_transform.CompareTag(_LEADER_NAME))
                 {
-                    var l = targetLeader;
-                    if (l.followers.Count < leader.followers.Count)
+                    if (targetLeader.followers.Count < leader.followers.Count)
                     {
                         PlayVFX();
-                        l.RemoveFollower(this);
+                        targetLeader.RemoveFollower(this);
                         if (child)
                         {
-                            l.AddToObjectPool(child);
+                            targetLeader.AddToObjectPool(child);
                         }
 
                         // Joining through a touched follower adopts that follower's leader, so

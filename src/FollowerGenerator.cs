@@ -198,9 +198,7 @@ public class FollowerGenerator : MonoBehaviour
         {
             // Maps the unit circle onto the XZ plane, so height stays at this object's y.
             var circle = Random.insideUnitCircle * spawnRadius;
-            var point = _transform.position + new Vector3(circle.x, 0, circle.y);
-
-            return point;
+            return _transform.position + new Vector3(circle.x, 0, circle.y);
         }
         else
         {

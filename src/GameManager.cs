@@ -28,12 +28,9 @@ public class GameManager : MonoSingleton<GameManager>
     protected override void Init()
     {
         base.Init();
-        NavMeshTriangulation triangulatedNavMesh = NavMesh.CalculateTriangulation();
-        var vertices = triangulatedNavMesh.vertices;
-
         // NavMesh vertices serve as the pool of valid random positions for spawns, goals and
         // respawns.
-        allPoints.AddRange(vertices);
+        allPoints.AddRange(NavMesh.CalculateTriangulation().vertices);
 
         EventControl.AddListener(this, MesgEvent.Game_Over, OnGameOver);
         if (playerLeader == null)

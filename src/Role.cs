@@ -11,8 +11,7 @@ public class Role : UpdateBehaviour
     /// </summary>
     private string GetAnimName()
     {
-        var str = transform.childCount > 0 ? transform.GetChild(0).name.Split('_')[0] : string.Empty;
-        return str;
+        return transform.childCount > 0 ? transform.GetChild(0).name.Split('_')[0] : string.Empty;
     }
 
     public void PlayAnimIdle()

@@ -56,8 +56,7 @@ public class UITipsManager : MonoSingleton<UITipsManager>
                         continue;
                     }
 
-                    var isInViewport = IsInViewport(leader.transform.position);
-                    if (isInViewport)
+                    if (IsInViewport(leader.transform.position))
                     {
                         _dict[leader].transform.localEulerAngles = Vector3.zero;
                         // Placed 150 screen units above the leader, with rotation reset from any

@@ -63,8 +63,7 @@ public class UiMenuMediator : UiMediator
         var time = DateTime.Now.ToString("M/d/yy", System.Globalization.CultureInfo.InvariantCulture);
         var timeArr = time.Split('/');
         var day = int.Parse(timeArr[1]);
-        var loignTime = CrowdDataMgr.UserData.LoignTime;
-        if (loignTime != day)
+        if (CrowdDataMgr.UserData.LoignTime != day)
         {
             CrowdDataMgr.UserData.LoignTime = day;
             CrowdDataMgr.UserData.LoignCount++;

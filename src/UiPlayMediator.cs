@@ -81,9 +81,8 @@ public class UiPlayMediator : UiMediator
                 TimeTipsShow(10);
             }
 
-            var restTime = string.Format("<size=50>{0}</size>",
+            UiPlayPanel.Lab_DownTime.text = string.Format("<size=50>{0}</size>",
                 TimeStr((int) (curTime / 60)) + ":" + TimeStr((int) (curTime % 60)));
-            UiPlayPanel.Lab_DownTime.text = restTime;
 
             //最后五秒倒计时
             if (curTime <= 5 && curTime > 0)
