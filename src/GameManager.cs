@@ -69,54 +69,54 @@ public class GameManager : MonoSingleton<GameManager>
 
         // Seeded with the player's body id so no AI leader reuses it; each AI takes a distinct id,
         // so childPrefabs needs more than aiCount entries or this loop never ends.
-        List<int> lst = new List<int>();
-        lst.Add(_playerUseId);
-        while (lst.Count < (aiCount + 1))
+        List<int> usedIds = new List<int>();
+        usedIds.Add(_playerUseId);
+        while (usedIds.Count < (aiCount + 1))
         {
             int use = Random.Range(0, childPrefabs.Length);
-            if (!lst.Contains(use))
+            if (!usedIds.Contains(use))
             {
                 // The list count at this point gives each AI a distinct attackIndex from 1 to
                 // aiCount.
-                SpawnLeader(use, lst.Count);
-                lst.Add(use);
+                SpawnLeader(use, usedIds.Count);
+                usedIds.Add(use);
             }
         }
 
-        Queue<string> rnd = new Queue<string>();
+        Queue<string> names = new Queue<string>();
         // Names must be unique, so ConfigMgr.Names needs at least aiCount distinct entries or this
         // loop never ends.
-        while (rnd.Count < aiCount)
+        while (names.Count < aiCount)
         {
-            string n = ConfigMgr.Names[Random.Range(0, ConfigMgr.Names.Length)];
+            string aiName = ConfigMgr.Names[Random.Range(0, ConfigMgr.Names.Length)];
 
-            if (!rnd.Contains(n))
+            if (!names.Contains(aiName))
             {
-                rnd.Enqueue(n);
+                names.Enqueue(aiName);
             }
         }
 
-        int minFollower = 0;
+        int maxFollower = 0;
         Leader crown = null;
-        foreach (var allLeader in allLeaders)
+        foreach (var leader in allLeaders)
         {
-            if (allLeader.isPlayerControll)
+            if (leader.isPlayerControll)
             {
-                allLeader.userName = CrowdDataMgr.UserData.UserName;
-                allLeader.EnablePlayerCollider();
+                leader.userName = CrowdDataMgr.UserData.UserName;
+                leader.EnablePlayerCollider();
             }
             else
             {
-                allLeader.userName = rnd.Dequeue();
-                allLeader.EnableControl();
+                leader.userName = names.Dequeue();
+                leader.EnableControl();
             }
 
             // Starting from zero, the crown only goes to a leader with at least one follower; ties
             // keep the earlier leader.
-            if (minFollower < allLeader.followers.Count)
+            if (maxFollower < leader.followers.Count)
             {
-                minFollower = allLeader.followers.Count;
-                crown = allLeader;
+                maxFollower = leader.followers.Count;
+                crown = leader;
             }
         }
 

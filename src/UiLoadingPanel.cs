@@ -5,10 +5,10 @@ using UnityEngine;
 
 public class UiLoadingPanel : UiPanel
 {
-    private bool isMatch;
+    private bool isLoading;
     private float timer;
     private System.Action finishLoad;
-    private float totalCount = 2f;
+    private float totalTime = 2f;
 
 	protected override void Awake()
 	{
@@ -18,13 +18,13 @@ public class UiLoadingPanel : UiPanel
 
 	protected override void Update()
     {
-        if (isMatch)
+        if (isLoading)
         {
             timer += Time.deltaTime;
-            if (timer > totalCount)
+            if (timer > totalTime)
             {
                 // Cleared first so later frames skip this block until the panel is shown again.
-                isMatch = false;
+                isLoading = false;
                 if (finishLoad != null)
                 {
                     finishLoad();
@@ -41,7 +41,7 @@ public class UiLoadingPanel : UiPanel
     public override void Show()
     {
         base.Show();
-        isMatch = true;
+        isLoading = true;
         if (CrowdDataMgr.UserData.SoundOpen==1)
         {
             SSoundManager.PlayLoopSound("Sounds/bgm1");
@@ -56,7 +56,7 @@ public class UiLoadingPanel : UiPanel
     {
         finishLoad = act;
         timer = 0;
-        totalCount = _time;
+        totalTime = _time;
         Show();
     }
 

@@ -121,21 +121,21 @@ public class UiPlayPanel : UiPanel {
         }
     }
 
-    private void UpdateItemInfo(int cnt, Transform tr, Leader tmpPlayer) {
+    private void UpdateItemInfo(int index, Transform tr, Leader leader) {
         Text LabScore = tr.GetTextByName("LabScore");
         // The displayed count adds one for the leader itself, so a leader with 4 followers at rank
         // 1 shows "1-5  name".
-        LabScore.text = string.Format("{0}-{1}  {2}", cnt + 1, tmpPlayer.followers.Count + 1, tmpPlayer.userName);
-        if (tmpPlayer.userName == CrowdDataMgr.UserData.UserName) {
+        LabScore.text = string.Format("{0}-{1}  {2}", index + 1, leader.followers.Count + 1, leader.userName);
+        if (leader.userName == CrowdDataMgr.UserData.UserName) {
             tr.GetChildByName("ColorImage").gameObject.SetActive(true);
             // The player's own row gets a tint in their colour at alpha 180/255, about 0.71, with
             // white text for contrast.
-            tr.GetImageByName("ColorImage").color = new Color(tmpPlayer.color.r, tmpPlayer.color.g, tmpPlayer.color.b, 180f / 255f);
+            tr.GetImageByName("ColorImage").color = new Color(leader.color.r, leader.color.g, leader.color.b, 180f / 255f);
             LabScore.color = Color.white;
         }
         else {
             tr.GetChildByName("ColorImage").gameObject.SetActive(false);
-            LabScore.color = tmpPlayer.color;
+            LabScore.color = leader.color;
         }
     }
 

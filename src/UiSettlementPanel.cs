@@ -119,8 +119,8 @@ public class UiSettlementPanel : UiPanel
                 continue;
             }
             var tr = tr_grid.Find(i + string.Empty);
-            var tmpPlayer = ranks[i];
-            tr.GetTextByName("LabName").text = tmpPlayer.userName;
+            var leader = ranks[i];
+            tr.GetTextByName("LabName").text = leader.userName;
             tr.GetTextByName("LabRank").text = (i + 1).ToString();
             int exp = 0;
             if (i < 3)
@@ -130,7 +130,7 @@ public class UiSettlementPanel : UiPanel
                 tr.GetImageByName("Icon").gameObject.SetActive(false);
                 exp = expAwards[i];
             }
-            else if(tmpPlayer.followers.Count == 0 && tmpPlayer.isDead){
+            else if(leader.followers.Count == 0 && leader.isDead){
                 tr.GetImageByName("Rank").gameObject.SetActive(false);
                 tr.GetTextByName("LabRank").gameObject.SetActive(false);
                 tr.GetImageByName("Icon").gameObject.SetActive(true);
@@ -144,34 +144,34 @@ public class UiSettlementPanel : UiPanel
             }
             tr.GetTextByName("LabExp").text = exp.ToString();
             // Zero followers scores 0 rather than 1, unlike the live panel, which always adds one.
-            int score = tmpPlayer.followers.Count > 0 ? tmpPlayer.followers.Count + 1 : 0;
+            int score = leader.followers.Count > 0 ? leader.followers.Count + 1 : 0;
             tr.GetTextByName("LabScore").text = score.ToString();
 
 
-            if (tmpPlayer.userName == CrowdDataMgr.UserData.UserName)
+            if (leader.userName == CrowdDataMgr.UserData.UserName)
             {
                 // Analytics buckets by crowd size including the leader: under 100, 100 to 300,
                 // over 300.
-                if(tmpPlayer.followers.Count + 1 < 100)
+                if(leader.followers.Count + 1 < 100)
                     SDKManager.Instance.Event("ml_people_1");
-                else if(tmpPlayer.followers.Count + 1 >= 100 && tmpPlayer.followers.Count + 1 <= 300)
+                else if(leader.followers.Count + 1 >= 100 && leader.followers.Count + 1 <= 300)
                     SDKManager.Instance.Event("ml_people_100");
-                else if(tmpPlayer.followers.Count + 1 > 300)
+                else if(leader.followers.Count + 1 > 300)
                     SDKManager.Instance.Event("ml_people_300");
-                CrowdDataMgr.UserData.SetMaxScore(tmpPlayer.followers.Count + 1);
-                CrowdDataMgr.UserData.CollectRobots += tmpPlayer.followers.Count + 1;
-                CrowdDataMgr.UserData.SetKillMaxCount(tmpPlayer.killLeaders.Count);
+                CrowdDataMgr.UserData.SetMaxScore(leader.followers.Count + 1);
+                CrowdDataMgr.UserData.CollectRobots += leader.followers.Count + 1;
+                CrowdDataMgr.UserData.SetKillMaxCount(leader.killLeaders.Count);
                 // These skin ids also add to the separate animal collection total.
                 if (CrowdDataMgr.UserData.CurSkin == 24 || CrowdDataMgr.UserData.CurSkin == 22 || CrowdDataMgr.UserData.CurSkin == 23 || CrowdDataMgr.UserData.CurSkin == 26 || CrowdDataMgr.UserData.CurSkin == 27 || CrowdDataMgr.UserData.CurSkin == 28)
                 {
-                    CrowdDataMgr.UserData.CollectAnimalRobots += tmpPlayer.followers.Count + 1;
+                    CrowdDataMgr.UserData.CollectAnimalRobots += leader.followers.Count + 1;
                 }
-                if (!tmpPlayer.isDead)
+                if (!leader.isDead)
                 {
                     CrowdDataMgr.UserData.NoKilledCount += 1;
                     // Counts as best with no kills only when the player finishes first, survives,
                     // and eliminated no leaders.
-                    if (i == 0 && tmpPlayer.killLeaders.Count <= 0)
+                    if (i == 0 && leader.killLeaders.Count <= 0)
                     {
                         CrowdDataMgr.UserData.BestAndNoKillCount += 1;
                     }
@@ -187,12 +187,12 @@ public class UiSettlementPanel : UiPanel
                 expAward = exp;
                 tr.GetTextByName("LabName").color = Color.white;
                 tr.GetTextByName("LabScore").color = Color.white;
-                tr.GetImageByName("Background").color = tmpPlayer.color;
+                tr.GetImageByName("Background").color = leader.color;
             }
             else
             {
-                tr.GetTextByName("LabName").color = tmpPlayer.color;
-                tr.GetTextByName("LabScore").color = tmpPlayer.color;
+                tr.GetTextByName("LabName").color = leader.color;
+                tr.GetTextByName("LabScore").color = leader.color;
             }
         }
     }
