@@ -33,7 +33,7 @@ public class UISettingPanel : UiPanel
     {
         base.Show();
         // Scale starts at zero so the popup grows in over 0.3 seconds each time it opens.
-        Tr_tween.localScale = new Vector3(0, 0, 0);
+        Tr_tween.localScale = Vector3.zero;
         Tr_tween.DOScale(1, 0.3f).SetEase(Ease.OutExpo);
         // Passing true keeps the current music playing on open; only a real toggle restarts the
         // loop.

@@ -60,7 +60,7 @@ public class UiSkinItem : MonoBehaviour
         // most the selection frame shows afterwards.
         Btn_Bg.gameObject.HideAllChild();
         Obj_using.SetActive(false);
-        Img_skin.color = new Color(1, 1, 1, 1);
+        Img_skin.color = Color.white;
         if (CrowdDataMgr.UserData.CurSkin == id)
         {
             Defalut1.SetActive(true);
