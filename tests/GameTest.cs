@@ -1,6 +1,9 @@
+using System;
+using System.IO;
 using MimeZa;
 using UnityEngine;
 using Xunit;
+using Random = UnityEngine.Random;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -28,6 +31,26 @@ public abstract class GameTest
     protected static UiMenuPanel Menu => Program.Panel<UiMenuPanel>();
 
     protected static Leader Player => GameManager.Instance.playerLeader;
+
+    /// <summary>
+    /// What act prints.
+    /// </summary>
+    protected static string Captured(Action act)
+    {
+        var old = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            act();
+        }
+        finally
+        {
+            Console.SetOut(old);
+        }
+
+        return log.ToString();
+    }
 
     /// <summary>
     /// Clicks Btn_Start and drags, so the player's leader obeys the pointer.

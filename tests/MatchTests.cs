@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using SoulEngine.UI;
 using UnityEngine;
@@ -22,23 +21,6 @@ public class MatchTests : GameTest
     {
         mover.transform.position = target.transform.position;
         Host.Frame(Dt);
-    }
-
-    private static string Captured(Action act)
-    {
-        var old = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            act();
-        }
-        finally
-        {
-            Console.SetOut(old);
-        }
-
-        return log.ToString();
     }
 
     [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using MimeZa;
 using SoulEngine.UI;
@@ -9,22 +8,6 @@ using Xunit;
 
 public class ScreenTests : GameTest
 {
-    private static string Log(Action act)
-    {
-        var old = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            act();
-        }
-        finally
-        {
-            Console.SetOut(old);
-        }
-        return log.ToString();
-    }
-
     private static Color Skin(int id) => ConfigMgr.SkinConfig[id.ToString()][2].ConvertToColor();
 
     [Fact]
@@ -91,7 +74,7 @@ public class ScreenTests : GameTest
     public void Skins_EveryThirdOpeningShowsAd()
     {
         Launch();
-        var ads = Enumerable.Range(0, 6).Select(_ => Log(() =>
+        var ads = Enumerable.Range(0, 6).Select(_ => Captured(() =>
         {
             Program.Click(Menu, "Btn_Skin");
             Program.Run(0.3f);
@@ -148,9 +131,9 @@ public class ScreenTests : GameTest
     [Fact]
     public void Banner_ShownOnlyOnceAMatchWasPlayed()
     {
-        Assert.DoesNotContain("ad banner", Log(Launch));
+        Assert.DoesNotContain("ad banner", Captured(Launch));
         CrowdDataMgr.UserData.PlayGameCount = 1;
-        Assert.Contains("[SDK] show banner ad banner", Log(Launch));
+        Assert.Contains("[SDK] show banner ad banner", Captured(Launch));
     }
 
     [Fact]
@@ -160,12 +143,12 @@ public class ScreenTests : GameTest
         Launch();
         Assert.False(Menu.Obj_SoulAdsUI.gameObject.activeSelf);
         LocalSDK.SoulAdsJson = "{\"data\":[{\"id\":\"x\",\"name\":\"y\"}]}";
-        Assert.Contains("[SDK] soul ad shown x", Log(Launch));
+        Assert.Contains("[SDK] soul ad shown x", Captured(Launch));
         var ui = Menu.Obj_SoulAdsUI;
         Assert.True(ui.gameObject.activeSelf);
         Assert.Equal("y", ui.transform.Find("AdsName").GetComponent<Text>().text);
         var icon = ui.transform.Find("AdsIcon").GetComponent<Button>();
-        Assert.Contains("[SDK] open ad game x", Log(icon.onClick.Invoke));
+        Assert.Contains("[SDK] open ad game x", Captured(icon.onClick.Invoke));
         StartMatch();
         Assert.False(ui.gameObject.activeSelf);
     }
