@@ -1,7 +1,3 @@
-using System;
-using System.Runtime.CompilerServices;
-using System.Security.Permissions;
-using System.Security;
 namespace Umeng
 {
     /// <summary>
